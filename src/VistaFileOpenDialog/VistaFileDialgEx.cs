@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+
+namespace VistaFileOpenDialog
+{
+    /// <summary>
+    /// vista文件打开类。
+    /// </summary>
+    public partial class VistaFileDialgEx
+    {
+        /// <summary>
+        /// Lazily created on the first GetInstance call, then shared by every caller for the life
+        /// of the process.
+        /// </summary>
+        private static VistaFileDialgEx m_intance=null;
+        /// <summary>
+        /// 创建一个文件打开类的实例
+        /// </summary>
+        /// <returns>如果成功，返回创建的实例，否则，返回空值</returns>
+        public static VistaFileDialgEx GetInstance()
+        {
+            if (null == m_intance)
+            {
+                m_intance = new VistaFileDialgEx();
+            }
+            return m_intance;
+        }
+        private VistaFileDialgEx()
+        {
+        }
+        /// <summary>
+        /// 打开文件
+        /// </summary>
+        /// <param name="option"></param>
+        /// <returns>返回 IList 值，其中包含由用户打开的文件。</returns>
+        public IList OpenFileDialog(FileDialogOption option)
+        {
+            IList lst = OpenFileDialog(option, true);
+            return lst;
+        }
+        /// <summary>
+        /// 保存文件
+        /// </summary>
+        /// <param name="option">保存对话框的选项。</param>
+        /// <returns>返回保存文件的名字。</returns>
+        public string SaveFileDialog(FileDialogOption option)
+        {
+            string strResult = null;
+            
+            // Passing false selects the save path of the shared worker; only the first name is
+            // returned because a save yields at most one.
+            IList list = this.OpenFileDialog(option, false);
+            if(null != list)
+                strResult = (string)list[0];
+
+            return strResult;
+        }
+        unsafe private IList SaveFileResult(tagOFNW* SaveResult)
+        {
+            char* pFileName;
+            uint pt;
+            IList arrName = null;
+            // A zero file offset means no file name came back, so null is returned instead of an
+            // empty list.
+            if (0 == SaveResult->nFileOffset)
+                return arrName;
+
+            // Steps forward once per filter index, skipping one entry of the filter buffer per
+            // step, so the pointer ends at the pattern of the selected file type.
+            pt = (uint)(SaveResult->nFilterIndex);
+            pFileName = (char*)(SaveResult->lpstrFilter.ToPointer());
+            unsafe
+            {
+                if (0 != pt)
+                {
+                    do
+                    {
+                        if (41 != *((ushort*)pFileName))
+                        {
+                            do
+                            {
+                                pFileName++;
+                            }
+                            while (41 != *((ushort*)pFileName));
+                        }
+
+                        pFileName++;
+                    }
+                    while (--pt != 0);
+                }
+            }
+            
+
+            unsafe
+            {
+                // Moves the pointer to the extension part of the selected pattern, so only that
+                // suffix is appended.
+                if (46 != *((ushort*)pFileName))
+                    while(42 != *((ushort*)(pFileName - 1)))
+                    {
+                        pFileName++;
+                        if(46 == *((ushort*)pFileName))
+                            break;
+                    }
+
+                string strTemp;
+                char* pExt = Module1.acn((char*)SaveResult->lpstrFile.ToPointer(), '.');
+                // The extension is appended unless the typed name already ends in the same one,
+                // compared case-insensitively; for example "report.TXT" with a ".txt" type is kept
+                // unchanged.
+                if(null != pExt)
+                    if (0 == Module1._wcsicmp(pExt, pFileName))
+                        strTemp = new String((char*)SaveResult->lpstrFile.ToPointer());
+                    else
+                        strTemp = new String((char*)SaveResult->lpstrFile.ToPointer()) 
+                            + new String(pFileName);
+                else
+                    strTemp = new String((char*)SaveResult->lpstrFile.ToPointer()) 
+                        + new String(pFileName);
+
+                // The single result is wrapped in a list so open and save share one return type.
+                arrName = new ArrayList();
+                arrName.Add(strTemp);
+            }
+            return arrName;
+        }
+    }
+}
