@@ -20,6 +20,15 @@ namespace VistaFileOpenDialog
             m_str = str;
             m_pTStr = null;
         }
+        unsafe private void FreeUnManagedString()
+        {
+            char* pStr = m_pTStr;
+            if (null != pStr)
+            {
+                Marshal.FreeHGlobal(new IntPtr((void*)pStr));
+                m_pTStr = null;
+            }
+        }
         private void DestroyString()
         {
             FreeUnManagedString();

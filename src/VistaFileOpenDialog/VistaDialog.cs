@@ -125,7 +125,7 @@ namespace VistaFileOpenDialog
                 return false;
 
             std.NativeShellItem* pTemp,pResult,pTemp2,pTemp3;
-            IntPtr pStr = Marshal.StringToHGlobalAuto(strTitle);
+            IntPtr pStr = Marshal.StringToHGlobalUni(strTitle);
             char* lpStr = (char*)pStr.ToPointer();
 
             // The previous title object is destroyed and freed first, so repeated calls do not
@@ -193,7 +193,7 @@ namespace VistaFileOpenDialog
                 return false;
 
             std.NativeShellItem* pTemp,pResult,p,p1;
-            IntPtr pStr = Marshal.StringToHGlobalAuto(strFld);
+            IntPtr pStr = Marshal.StringToHGlobalUni(strFld);
             char* lpStr = (char*)pStr.ToPointer();
 
             // The previous folder object is destroyed and freed before a new one replaces it.
@@ -255,7 +255,7 @@ namespace VistaFileOpenDialog
 
             // This buffer stays allocated after the call; the native dialog reads it later and it
             // is released on the next call.
-            IntPtr pStr = Marshal.StringToHGlobalAuto(strOpenTypes);
+            IntPtr pStr = Marshal.StringToHGlobalUni(strOpenTypes);
             g_filePath = (char*)pStr.ToPointer();
             return true;
         }
@@ -279,6 +279,77 @@ namespace VistaFileOpenDialog
             if (null == arrFileName)
                 return 0;
             return (UInt32)arrFileName.Count;
+        }
+        /// <summary>
+        /// 显示对话框
+        /// </summary>
+        /// <param name="hWnd">父窗口</param>
+        /// <returns>如果用户选择了文件，返回TRUE，否则，返回FALSE。</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        unsafe public bool DoModal(IntPtr hWnd)
+        {
+            if (null == m_pfd)
+                m_pfd = Module1.CreateFileOpenDialog();
+
+            // The dialog reads the title, folder and file types that this instance owns.
+            m_pfd->SetOptions(m_dwAllowMultSel);
+            if (null != dlgtitle)
+                m_pfd->SetTitle(dlgtitle->m_pText);
+            if (null != initDir)
+                m_pfd->SetFolder(initDir->m_pText);
+            if (null != g_filePath)
+                m_pfd->SetFileTypes(g_filePath);
+            if (m_pfd->Show(hWnd) < 0)
+                return false;
+
+            // A new list each time, so a list already handed to a caller is never changed.
+            ArrayList arrName = new ArrayList();
+            for (char* pName = m_pfd->GetResults(); 0 != *pName; )
+            {
+                string strName = new String(pName);
+                arrName.Add(strName);
+                pName += strName.Length + 1;
+            }
+            arrFileName = arrName;
+            return true;
+        }
+        /// <summary>
+        /// Releases what Init, the setters and the dialog made, and drops the file list without
+        /// emptying it.
+        /// </summary>
+        private void Close()
+        {
+            OverInit();
+            arrFileName = null;
+        }
+        unsafe private void OverInit()
+        {
+            IFileOpenDialog* pfd = m_pfd;
+            if (null != pfd)
+            {
+                pfd->Release();
+                m_pfd = null;
+            }
+            std.NativeShellItem* pTitle = dlgtitle;
+            if (null != pTitle)
+            {
+                Module1.abt(pTitle);
+                Module1.@delete((void*)pTitle);
+                dlgtitle = null;
+            }
+            std.NativeShellItem* pDir = initDir;
+            if (null != pDir)
+            {
+                Module1.abt(pDir);
+                Module1.@delete((void*)pDir);
+                initDir = null;
+            }
+            char* pTypes = g_filePath;
+            if (null != pTypes)
+            {
+                Marshal.FreeHGlobal(new IntPtr((void*)pTypes));
+                g_filePath = null;
+            }
         }
         #region IDisposable 成员
 

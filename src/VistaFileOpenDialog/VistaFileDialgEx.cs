@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Runtime.InteropServices;
 
 namespace VistaFileOpenDialog
 {
@@ -55,6 +56,56 @@ namespace VistaFileOpenDialog
                 strResult = (string)list[0];
 
             return strResult;
+        }
+        /// <summary>
+        /// The shared worker: with bOpen true it shows the open dialog, else the save dialog.
+        /// Returns the chosen names, or null when the user cancels.
+        /// </summary>
+        unsafe private IList OpenFileDialog(FileDialogOption option, bool bOpen)
+        {
+            IList lst = null;
+            if (bOpen)
+            {
+                using (VistaDialog dlg = new VistaDialog())
+                {
+                    if (!dlg.Init())
+                        return lst;
+                    dlg.SetTitle(option.Title);
+                    dlg.SetInitFolder(option.m_strInitDir);
+                    if (!String.IsNullOrEmpty(option.m_strFilter))
+                        dlg.SetFileType(option.m_strFilter);
+                    dlg.SetOptions(option.m_bMutiSelect ? FILEOPENDIALOGOPTIONS.FOS_ALLOWMULTISELECT : 0);
+                    if (dlg.DoModal(option.m_hWnd))
+                        lst = dlg.GetFileName();
+                }
+                return lst;
+            }
+
+            const int MAX_PATH = 260;
+            tagOFNW ofn = new tagOFNW();
+            ofn.hwndOwner = option.m_hWnd;
+            // The extra null closes the filter list; StringToHGlobalUni adds the last one.
+            if (!String.IsNullOrEmpty(option.m_strFilter))
+                ofn.lpstrFilter = Marshal.StringToHGlobalUni(option.m_strFilter + "\0");
+            ofn.nFilterIndex = 1;
+            ofn.lpstrFile = Marshal.StringToHGlobalUni(option.m_FileName.PadRight(MAX_PATH, '\0'));
+            ofn.nMaxFile = MAX_PATH;
+            ofn.lpstrInitialDir = Marshal.StringToHGlobalUni(option.m_strInitDir);
+            ofn.lpstrTitle = Marshal.StringToHGlobalUni(option.Title);
+            try
+            {
+                if (Module1.GetSaveFileNameW(&ofn))
+                    lst = SaveFileResult(&ofn);
+            }
+            finally
+            {
+                // FreeHGlobal ignores the zero pointers of the texts that were not set.
+                Marshal.FreeHGlobal(ofn.lpstrFilter);
+                Marshal.FreeHGlobal(ofn.lpstrFile);
+                Marshal.FreeHGlobal(ofn.lpstrInitialDir);
+                Marshal.FreeHGlobal(ofn.lpstrTitle);
+            }
+            return lst;
         }
         unsafe private IList SaveFileResult(tagOFNW* SaveResult)
         {

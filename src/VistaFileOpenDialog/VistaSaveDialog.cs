@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 namespace VistaFileOpenDialog
 {
     /// <summary>
@@ -17,6 +18,19 @@ namespace VistaFileOpenDialog
         public unsafe VistaSaveDialog()
         {
             m_pfd = null;
+        }
+        protected unsafe virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            // Explicit disposal releases the native dialog; the finalizer path leaves it alone.
+            if (bDisposing)
+            {
+                IFileSaveDialog* pfd = m_pfd;
+                if (null != pfd)
+                {
+                    pfd->Release();
+                    m_pfd = null;
+                }
+            }
         }
 
         #region IDisposable 成员
