@@ -116,24 +116,33 @@ namespace VistaFileOpenDialog
             // empty list.
             if (0 == SaveResult->nFileOffset)
                 return arrName;
+            // Without a filter there is no file type, so the name is returned as it came back.
+            if (IntPtr.Zero == SaveResult->lpstrFilter)
+            {
+                arrName = new ArrayList();
+                arrName.Add(new String((char*)SaveResult->lpstrFile.ToPointer()));
+                return arrName;
+            }
 
-            // Steps forward once per filter index, skipping one entry of the filter buffer per
-            // step, so the pointer ends at the pattern of the selected file type.
+            // Skips one null-terminated entry of the filter buffer per step: the display name and
+            // pattern of each type before the selected one, then its display name, so the pointer
+            // ends at the pattern of the selected file type.
             pt = (uint)(SaveResult->nFilterIndex);
             pFileName = (char*)(SaveResult->lpstrFilter.ToPointer());
             unsafe
             {
                 if (0 != pt)
                 {
+                    pt = pt * 2 - 1;
                     do
                     {
-                        if (41 != *((ushort*)pFileName))
+                        if (0 != *((ushort*)pFileName))
                         {
                             do
                             {
                                 pFileName++;
                             }
-                            while (41 != *((ushort*)pFileName));
+                            while (0 != *((ushort*)pFileName));
                         }
 
                         pFileName++;

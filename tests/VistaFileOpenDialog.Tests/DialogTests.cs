@@ -56,6 +56,15 @@ public class DialogTests
 
         Console.SetIn(new StringReader("\n"));
         Assert.Null(VistaFileDialgEx.GetInstance().SaveFileDialog(Option(false)));
+
+        // Display names without parentheses, and no filter at all.
+        FileDialogOption option = Option(false);
+        option.m_strFilter = "Text\0*.txt\0Data\0*.dat\0";
+        Console.SetIn(new StringReader("report\n2\n"));
+        Assert.Equal(Path.Combine(Folder, "report.dat"), VistaFileDialgEx.GetInstance().SaveFileDialog(option));
+        option.m_strFilter = null;
+        Console.SetIn(new StringReader("report\n"));
+        Assert.Equal(Path.Combine(Folder, "report"), VistaFileDialgEx.GetInstance().SaveFileDialog(option));
     }
 
     [Fact]
