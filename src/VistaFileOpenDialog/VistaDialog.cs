@@ -79,8 +79,8 @@ namespace VistaFileOpenDialog
         /// </summary>
         unsafe IFileOpenDialog* m_pfd;
         unsafe std.NativeShellItem* initDir, dlgtitle;
-        unsafe char* g_filePath;
-        UInt32 m_dwAllowMultSel;
+        unsafe char* m_pFileTypes;
+        UInt32 m_dwOptions;
         ArrayList arrFileName;
         /// <summary>
         /// 构造
@@ -88,18 +88,18 @@ namespace VistaFileOpenDialog
         public unsafe VistaDialog()
         {
             m_pfd = null;
-            g_filePath = null;
+            m_pFileTypes = null;
             arrFileName = null;
-            m_dwAllowMultSel = 0;
+            m_dwOptions = 0;
         }
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
         {
-            // Explicit disposal calls Close; the finalizer path calls OverInit instead.
+            // Explicit disposal calls Close; the finalizer path calls UnInit instead.
             if(bDisposing)
                 Close();
             else
             {
-                OverInit();
+                UnInit();
             }
         }
         /// <summary>
@@ -177,7 +177,7 @@ namespace VistaFileOpenDialog
         public bool SetOptions(FILEOPENDIALOGOPTIONS dwOpt)
         {
             // Every call overwrites the whole option set; flags are not merged with earlier ones.
-            this.m_dwAllowMultSel = (UInt32)dwOpt;
+            this.m_dwOptions = (UInt32)dwOpt;
             return true;
         }
         /// <summary>
@@ -247,7 +247,7 @@ namespace VistaFileOpenDialog
             {
                 strOpenTypes = String.Format("{0}{1}",strOpenTypes,"\0\0");
             }
-            char* pOld = g_filePath;
+            char* pOld = m_pFileTypes;
 
             // Frees the previous filter buffer so only one unmanaged copy is alive at a time.
             if (null != pOld)
@@ -256,7 +256,7 @@ namespace VistaFileOpenDialog
             // This buffer stays allocated after the call; the native dialog reads it later and it
             // is released on the next call.
             IntPtr pStr = Marshal.StringToHGlobalUni(strOpenTypes);
-            g_filePath = (char*)pStr.ToPointer();
+            m_pFileTypes = (char*)pStr.ToPointer();
             return true;
         }
         /// <summary>
@@ -292,13 +292,13 @@ namespace VistaFileOpenDialog
                 m_pfd = Module1.CreateFileOpenDialog();
 
             // The dialog reads the title, folder and file types that this instance owns.
-            m_pfd->SetOptions(m_dwAllowMultSel);
+            m_pfd->SetOptions(m_dwOptions);
             if (null != dlgtitle)
                 m_pfd->SetTitle(dlgtitle->m_pText);
             if (null != initDir)
                 m_pfd->SetFolder(initDir->m_pText);
-            if (null != g_filePath)
-                m_pfd->SetFileTypes(g_filePath);
+            if (null != m_pFileTypes)
+                m_pfd->SetFileTypes(m_pFileTypes);
             if (m_pfd->Show(hWnd) < 0)
                 return false;
 
@@ -319,10 +319,10 @@ namespace VistaFileOpenDialog
         /// </summary>
         private void Close()
         {
-            OverInit();
+            UnInit();
             arrFileName = null;
         }
-        unsafe private void OverInit()
+        unsafe private void UnInit()
         {
             IFileOpenDialog* pfd = m_pfd;
             if (null != pfd)
@@ -344,11 +344,11 @@ namespace VistaFileOpenDialog
                 Module1.@delete((void*)pDir);
                 initDir = null;
             }
-            char* pTypes = g_filePath;
+            char* pTypes = m_pFileTypes;
             if (null != pTypes)
             {
                 Marshal.FreeHGlobal(new IntPtr((void*)pTypes));
-                g_filePath = null;
+                m_pFileTypes = null;
             }
         }
         #region IDisposable 成员

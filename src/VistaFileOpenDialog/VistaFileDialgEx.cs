@@ -14,18 +14,18 @@ namespace VistaFileOpenDialog
         /// Lazily created on the first GetInstance call, then shared by every caller for the life
         /// of the process.
         /// </summary>
-        private static VistaFileDialgEx m_intance=null;
+        private static VistaFileDialgEx m_instance=null;
         /// <summary>
         /// 创建一个文件打开类的实例
         /// </summary>
         /// <returns>如果成功，返回创建的实例，否则，返回空值</returns>
         public static VistaFileDialgEx GetInstance()
         {
-            if (null == m_intance)
+            if (null == m_instance)
             {
-                m_intance = new VistaFileDialgEx();
+                m_instance = new VistaFileDialgEx();
             }
-            return m_intance;
+            return m_instance;
         }
         private VistaFileDialgEx()
         {
