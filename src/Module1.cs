@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// The module's native routines: unmanaged memory, the native items and the wide-string helpers
+/// The module's native routines: unmanaged memory, the native wide strings and their helpers
 /// that the managed classes reach through pointers.
 /// </summary>
 internal static unsafe partial class Module1
@@ -19,10 +19,10 @@ internal static unsafe partial class Module1
         NativeMemory.Free(p);
     }
     /// <summary>
-    /// Builds the item in place from its own copy of the null-terminated text, so the caller may
+    /// Builds the string in place from its own copy of the null-terminated text, so the caller may
     /// free the text right after; abt frees the copy.
     /// </summary>
-    internal static std.NativeShellItem* abs(std.NativeShellItem* self, char* lpStr)
+    internal static std.basic_string* abs(std.basic_string* self, char* lpStr)
     {
         uint nSize = (uint)(MemoryMarshal.CreateReadOnlySpanFromNullTerminated(lpStr).Length + 1) * sizeof(char);
         char* pCopy = (char*)@new(nSize);
@@ -30,7 +30,7 @@ internal static unsafe partial class Module1
         self->m_pText = pCopy;
         return self;
     }
-    internal static void abt(std.NativeShellItem* self)
+    internal static void abt(std.basic_string* self)
     {
         @delete(self->m_pText);
         self->m_pText = null;

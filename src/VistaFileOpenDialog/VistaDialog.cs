@@ -78,7 +78,7 @@ namespace VistaFileOpenDialog
         /// setter frees the previous value before storing a new one.
         /// </summary>
         unsafe IFileOpenDialog* m_pfd;
-        unsafe std.NativeShellItem* initDir, dlgtitle;
+        unsafe std.basic_string* initDir, dlgtitle;
         unsafe char* m_pFileTypes;
         UInt32 m_dwOptions;
         ArrayList arrFileName;
@@ -124,7 +124,7 @@ namespace VistaFileOpenDialog
             if (String.IsNullOrEmpty(strTitle))
                 return false;
 
-            std.NativeShellItem* pTemp,pResult,pTemp2,pTemp3;
+            std.basic_string* pTemp,pResult,pTemp2,pTemp3;
             IntPtr pStr = Marshal.StringToHGlobalUni(strTitle);
             char* lpStr = (char*)pStr.ToPointer();
 
@@ -140,7 +140,7 @@ namespace VistaFileOpenDialog
 
             // Allocates a 28-byte native object; if construction throws, the block is freed and
             // the exception rethrown.
-            pTemp3 = (std.NativeShellItem*)Module1.@new(28u);
+            pTemp3 = (std.basic_string*)Module1.@new(28u);
             try
             {
                 if (null != pTemp3)
@@ -192,7 +192,7 @@ namespace VistaFileOpenDialog
             if (String.IsNullOrEmpty(strFld))
                 return false;
 
-            std.NativeShellItem* pTemp,pResult,p,p1;
+            std.basic_string* pTemp,pResult,p,p1;
             IntPtr pStr = Marshal.StringToHGlobalUni(strFld);
             char* lpStr = (char*)pStr.ToPointer();
 
@@ -207,7 +207,7 @@ namespace VistaFileOpenDialog
             
             // Same 28-byte allocation and rollback as in SetTitle; a null allocation stores null
             // but returns true.
-            p1 = (std.NativeShellItem*)Module1.@new(28u);
+            p1 = (std.basic_string*)Module1.@new(28u);
             try
             {
                 if (null != p1)
@@ -330,14 +330,14 @@ namespace VistaFileOpenDialog
                 pfd->Release();
                 m_pfd = null;
             }
-            std.NativeShellItem* pTitle = dlgtitle;
+            std.basic_string* pTitle = dlgtitle;
             if (null != pTitle)
             {
                 Module1.abt(pTitle);
                 Module1.@delete((void*)pTitle);
                 dlgtitle = null;
             }
-            std.NativeShellItem* pDir = initDir;
+            std.basic_string* pDir = initDir;
             if (null != pDir)
             {
                 Module1.abt(pDir);
