@@ -37,8 +37,7 @@ namespace VistaFileOpenDialog
         /// <returns>返回 IList 值，其中包含由用户打开的文件。</returns>
         public IList OpenFileDialog(FileDialogOption option)
         {
-            IList lst = OpenFileDialog(option, true);
-            return lst;
+            return OpenFileDialog(option, true);
         }
         /// <summary>
         /// 保存文件
@@ -110,7 +109,7 @@ namespace VistaFileOpenDialog
         unsafe private IList SaveFileResult(tagOFNW* SaveResult)
         {
             char* pFileName;
-            uint pt;
+            uint nEntries;
             IList arrName = null;
             // A zero file offset means no file name came back, so null is returned instead of an
             // empty list.
@@ -127,62 +126,55 @@ namespace VistaFileOpenDialog
             // Skips one null-terminated entry of the filter buffer per step: the display name and
             // pattern of each type before the selected one, then its display name, so the pointer
             // ends at the pattern of the selected file type.
-            pt = (uint)(SaveResult->nFilterIndex);
+            nEntries = SaveResult->nFilterIndex;
             pFileName = (char*)(SaveResult->lpstrFilter.ToPointer());
-            unsafe
+            if (0 != nEntries)
             {
-                if (0 != pt)
+                nEntries = nEntries * 2 - 1;
+                do
                 {
-                    pt = pt * 2 - 1;
-                    do
+                    if (0 != *pFileName)
                     {
-                        if (0 != *((ushort*)pFileName))
+                        do
                         {
-                            do
-                            {
-                                pFileName++;
-                            }
-                            while (0 != *((ushort*)pFileName));
+                            pFileName++;
                         }
-
-                        pFileName++;
+                        while (0 != *pFileName);
                     }
-                    while (--pt != 0);
+
+                    pFileName++;
                 }
+                while (--nEntries != 0);
             }
-            
 
-            unsafe
-            {
-                // Moves the pointer to the extension part of the selected pattern, so only that
-                // suffix is appended.
-                if (46 != *((ushort*)pFileName))
-                    while(42 != *((ushort*)(pFileName - 1)))
-                    {
-                        pFileName++;
-                        if(46 == *((ushort*)pFileName))
-                            break;
-                    }
+            // Moves the pointer to the extension part of the selected pattern, so only that
+            // suffix is appended.
+            if ('.' != *pFileName)
+                while('*' != *(pFileName - 1))
+                {
+                    pFileName++;
+                    if('.' == *pFileName)
+                        break;
+                }
 
-                string strTemp;
-                char* pExt = Module1.acn((char*)SaveResult->lpstrFile.ToPointer(), '.');
-                // The extension is appended unless the typed name already ends in the same one,
-                // compared case-insensitively; for example "report.TXT" with a ".txt" type is kept
-                // unchanged.
-                if(null != pExt)
-                    if (0 == Module1._wcsicmp(pExt, pFileName))
-                        strTemp = new String((char*)SaveResult->lpstrFile.ToPointer());
-                    else
-                        strTemp = new String((char*)SaveResult->lpstrFile.ToPointer()) 
-                            + new String(pFileName);
+            string strTemp;
+            char* pExt = Module1.acn((char*)SaveResult->lpstrFile.ToPointer(), '.');
+            // The extension is appended unless the typed name already ends in the same one,
+            // compared case-insensitively; for example "report.TXT" with a ".txt" type is kept
+            // unchanged.
+            if(null != pExt)
+                if (0 == Module1._wcsicmp(pExt, pFileName))
+                    strTemp = new String((char*)SaveResult->lpstrFile.ToPointer());
                 else
                     strTemp = new String((char*)SaveResult->lpstrFile.ToPointer()) 
                         + new String(pFileName);
+            else
+                strTemp = new String((char*)SaveResult->lpstrFile.ToPointer()) 
+                    + new String(pFileName);
 
-                // The single result is wrapped in a list so open and save share one return type.
-                arrName = new ArrayList();
-                arrName.Add(strTemp);
-            }
+            // The single result is wrapped in a list so open and save share one return type.
+            arrName = new ArrayList();
+            arrName.Add(strTemp);
             return arrName;
         }
     }
