@@ -22,10 +22,9 @@ namespace VistaFileOpenDialog
         }
         unsafe private void FreeUnManagedString()
         {
-            char* pStr = m_pTStr;
-            if (null != pStr)
+            if (null != m_pTStr)
             {
-                Marshal.FreeHGlobal(new IntPtr((void*)pStr));
+                Marshal.FreeHGlobal(new IntPtr(m_pTStr));
                 m_pTStr = null;
             }
         }

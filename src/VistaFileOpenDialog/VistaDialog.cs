@@ -124,18 +124,16 @@ namespace VistaFileOpenDialog
             if (String.IsNullOrEmpty(strTitle))
                 return false;
 
-            std.basic_string* pTemp,pResult,pTemp2,pTemp3;
+            std.basic_string* pResult,pTemp3;
             IntPtr pStr = Marshal.StringToHGlobalUni(strTitle);
             char* lpStr = (char*)pStr.ToPointer();
 
             // The previous title object is destroyed and freed first, so repeated calls do not
             // leak.
-            pTemp2  = dlgtitle;
-            if(null != pTemp2)
+            if(null != dlgtitle)
             {
-                pTemp = pTemp2;
-                Module1.abt(pTemp);
-                Module1.@delete((void*)pTemp);
+                Module1.abt(dlgtitle);
+                Module1.@delete(dlgtitle);
             }
 
             // Allocates a 28-byte native object; if construction throws, the block is freed and
@@ -192,17 +190,15 @@ namespace VistaFileOpenDialog
             if (String.IsNullOrEmpty(strFld))
                 return false;
 
-            std.basic_string* pTemp,pResult,p,p1;
+            std.basic_string* pResult,p1;
             IntPtr pStr = Marshal.StringToHGlobalUni(strFld);
             char* lpStr = (char*)pStr.ToPointer();
 
             // The previous folder object is destroyed and freed before a new one replaces it.
-            p = initDir;
-            if(null != p)
+            if(null != initDir)
             {
-                pTemp = p;
-                Module1.abt(pTemp);
-                Module1.@delete((void*)pTemp);
+                Module1.abt(initDir);
+                Module1.@delete(initDir);
             }
             
             // Same 28-byte allocation and rollback as in SetTitle; a null allocation stores null
@@ -247,11 +243,10 @@ namespace VistaFileOpenDialog
             {
                 strOpenTypes = String.Format("{0}{1}",strOpenTypes,"\0\0");
             }
-            char* pOld = m_pFileTypes;
 
             // Frees the previous filter buffer so only one unmanaged copy is alive at a time.
-            if (null != pOld)
-                Marshal.FreeHGlobal(new IntPtr((void*)pOld));
+            if (null != m_pFileTypes)
+                Marshal.FreeHGlobal(new IntPtr(m_pFileTypes));
 
             // This buffer stays allocated after the call; the native dialog reads it later and it
             // is released on the next call.
@@ -324,30 +319,26 @@ namespace VistaFileOpenDialog
         }
         unsafe private void UnInit()
         {
-            IFileOpenDialog* pfd = m_pfd;
-            if (null != pfd)
+            if (null != m_pfd)
             {
-                pfd->Release();
+                m_pfd->Release();
                 m_pfd = null;
             }
-            std.basic_string* pTitle = dlgtitle;
-            if (null != pTitle)
+            if (null != dlgtitle)
             {
-                Module1.abt(pTitle);
-                Module1.@delete((void*)pTitle);
+                Module1.abt(dlgtitle);
+                Module1.@delete(dlgtitle);
                 dlgtitle = null;
             }
-            std.basic_string* pDir = initDir;
-            if (null != pDir)
+            if (null != initDir)
             {
-                Module1.abt(pDir);
-                Module1.@delete((void*)pDir);
+                Module1.abt(initDir);
+                Module1.@delete(initDir);
                 initDir = null;
             }
-            char* pTypes = m_pFileTypes;
-            if (null != pTypes)
+            if (null != m_pFileTypes)
             {
-                Marshal.FreeHGlobal(new IntPtr((void*)pTypes));
+                Marshal.FreeHGlobal(new IntPtr(m_pFileTypes));
                 m_pFileTypes = null;
             }
         }

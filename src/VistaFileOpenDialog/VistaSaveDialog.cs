@@ -24,10 +24,9 @@ namespace VistaFileOpenDialog
             // Explicit disposal releases the native dialog; the finalizer path leaves it alone.
             if (bDisposing)
             {
-                IFileSaveDialog* pfd = m_pfd;
-                if (null != pfd)
+                if (null != m_pfd)
                 {
-                    pfd->Release();
+                    m_pfd->Release();
                     m_pfd = null;
                 }
             }
